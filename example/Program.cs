@@ -27,6 +27,7 @@ namespace Example
             int errores, registros;
             object ownerData = "", parametros = DBNull.Value;
             knm.AS_ApplyUpdates("Empleados", "registro del " + DateTime.Now, 0, out errores, ref ownerData);
+            Console.WriteLine("Errores al aplicar en Empleados: " + errores);
             var datos = knm.AS_GetRecords("Empleados", -1, out registros, 0, null, ref parametros, ref ownerData);
             Console.WriteLine("Registros de Empleados (" + registros + "):\n" + datos);
             Console.WriteLine("Proveedores: " + knm.AS_GetProviderNames());
