@@ -61,15 +61,17 @@ namespace AppServerGateway
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one.
+            // The previous channel, often faulted after a dropped connection, is aborted before it is replaced.
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
         }
         /// <summary>
-        /// Connection errors and timeouts trigger one reconnect and one retry. If the retry fails,
-        /// the exception goes back to the COM caller without being wrapped as a COMException.
+        /// Connection errors and timeouts trigger one reconnect, but the delta is not sent again,
+        /// because the server may already have applied it: the caller gets a COMException.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -91,23 +93,12 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                var resul = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (resul == null)
-                    return DBNull.Value;
-                else
-                    return resul;
-
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                var resul = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (resul == null)
-                    return DBNull.Value;
-                else
-                    return resul;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -333,13 +324,13 @@ namespace AppServerGateway
             {
                 p_data_out = 0;
                 p_txtError = ex.Message.ToString();
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message.ToString();
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -519,8 +510,8 @@ namespace AppServerGateway
 
         }
         /// <summary>
-        /// Retries once after a reconnect. The SQL may have already run on the server before the
-        /// connection error, so it can run twice.
+        /// Reconnects after a connection error or timeout, but does not send the SQL again, because it
+        /// may already have run on the server.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -539,21 +530,13 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object[] pIn = (object[])pDataIN;
-                object[] pOut;
-                int result = com.EjecutarSQL(pIn, out pOut, out pStError);
-                pDataOUT = pOut;
-                return result;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
 
             catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object[] pIn = (object[])pDataIN;
-                object[] pOut;
-                int result = com.EjecutarSQL(pIn, out pOut, out pStError);
-                pDataOUT = pOut;
-                return result;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,9 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using System.Text.RegularExpressions;
+using AppServer;
 using Xunit;
 
 namespace AppServerGateway.Tests
@@ -23,29 +26,70 @@ namespace AppServerGateway.Tests
             Host = Abrir(Puerto, clave);
         }
 
-        int Ingresos()
+        /// <summary>
+        /// Hosts a server that drops the connection right after it has received a call other than
+        /// the login, which it still runs.
+        /// </summary>
+        void AbrirConCaida()
         {
-            return Regex.Matches(Salida.ToString(), "ProgramLogin").Count;
+            Host.Abort();
+            Host = new AppServerHost(Puerto, "usuario", "clave", new Escucha(linea =>
+            {
+                Salida.WriteLine(linea);
+                if (!linea.StartsWith("ProgramLogin"))
+                    OperationContext.Current.Channel.Abort();
+            }));
+            Host.Open();
+        }
+
+        class Escucha : StringWriter
+        {
+            readonly Action<string> alEscribir;
+
+            public Escucha(Action<string> alEscribir)
+            {
+                this.alEscribir = alEscribir;
+            }
+
+            public override void WriteLine(string value)
+            {
+                alEscribir(value);
+            }
+        }
+
+        int Veces(string operacion)
+        {
+            return Regex.Matches(Salida.ToString(), operacion).Count;
         }
 
         [Fact]
-        public void ConexionCaida_ReconectaRepiteElIngresoYReintenta()
+        public void ConexionCaida_ReconectaRepiteElIngresoYReintentaLaLectura()
         {
             int errores, registros;
-            Reiniciar("clave");
-            Assert.Equal(DBNull.Value, Knm.AS_ApplyUpdates("Turnos", "uno", 0, out errores, ref ownerData));
-            Assert.Equal(2, Ingresos());
-
+            Knm.AS_ApplyUpdates("Turnos", "uno", 0, out errores, ref ownerData);
             Reiniciar("clave");
             object parametros = DBNull.Value;
             Assert.Equal("uno", Knm.AS_GetRecords("Turnos", -1, out registros, 0, "", ref parametros, ref ownerData));
-            Assert.Equal(3, Ingresos());
+            Assert.Equal(2, Veces("ProgramLogin"));
+        }
 
-            Reiniciar("clave");
+        [Fact]
+        public void ConexionCaidaTrasRecibirLaEscritura_ReconectaSinReenviarla()
+        {
+            AbrirConCaida();
+            Knm.Set_Appserver("localhost", Puerto.ToString());
+            Ingresar();
+            int errores;
+            var ex = Assert.Throws<COMException>(() => Knm.AS_ApplyUpdates("Pagos", "uno", 0, out errores, ref ownerData));
+            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
             object dataOut;
             string error;
-            Assert.Equal(0, Knm.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
-            Assert.Equal(4, Ingresos());
+            ex = Assert.Throws<COMException>(() => Knm.EjecutarSQL(new object[] { "INSERT" }, out dataOut, out error));
+            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
+
+            Assert.Equal(1, Veces("AS_ApplyUpdates"));
+            Assert.Equal(1, Veces("EjecutarSQL"));
+            Assert.Equal(4, Veces("ProgramLogin"));
         }
 
         [Fact]
@@ -59,12 +103,12 @@ namespace AppServerGateway.Tests
         }
 
         [Fact]
-        public void ProgramLoginSinServidor_DevuelveCeroConElTextoDelError()
+        public void ProgramLoginSinServidor_DevuelveUnoConElTextoDelError()
         {
             Host.Abort();
             object dataOut;
             string txtError;
-            Assert.Equal(0, Ingresar("clave", out dataOut, out txtError));
+            Assert.Equal(1, Ingresar("clave", out dataOut, out txtError));
             Assert.False(string.IsNullOrEmpty(txtError));
         }
 
