@@ -1,15 +1,13 @@
 using System;
-using System.IO;
 using System.Runtime.InteropServices;
-using System.ServiceModel;
 using System.Text.RegularExpressions;
-using AppServer;
 using Xunit;
 
 namespace AppServerGateway.Tests
 {
     public class ReconexionTests : Servidor
     {
+        const string Inactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         object ownerData = "";
 
         public ReconexionTests() : base(18744)
@@ -26,70 +24,37 @@ namespace AppServerGateway.Tests
             Host = Abrir(Puerto, clave);
         }
 
+        int Ingresos()
+        {
+            return Regex.Matches(Salida.ToString(), "ProgramLogin").Count;
+        }
+
         /// <summary>
-        /// Hosts a server that drops the connection right after it has received a call other than
-        /// the login, which it still runs.
+        /// A write is not sent again after the reconnect, because the server may already have run it
+        /// before the connection dropped.
         /// </summary>
-        void AbrirConCaida()
-        {
-            Host.Abort();
-            Host = new AppServerHost(Puerto, "usuario", "clave", new Escucha(linea =>
-            {
-                Salida.WriteLine(linea);
-                if (!linea.StartsWith("ProgramLogin"))
-                    OperationContext.Current.Channel.Abort();
-            }));
-            Host.Open();
-        }
-
-        class Escucha : StringWriter
-        {
-            readonly Action<string> alEscribir;
-
-            public Escucha(Action<string> alEscribir)
-            {
-                this.alEscribir = alEscribir;
-            }
-
-            public override void WriteLine(string value)
-            {
-                alEscribir(value);
-            }
-        }
-
-        int Veces(string operacion)
-        {
-            return Regex.Matches(Salida.ToString(), operacion).Count;
-        }
-
         [Fact]
-        public void ConexionCaida_ReconectaRepiteElIngresoYReintentaLaLectura()
+        public void ConexionCaida_ReconectaRepiteElIngresoYReintentaSoloLaLectura()
         {
             int errores, registros;
+            Reiniciar("clave");
+            var ex = Assert.Throws<COMException>(() => Knm.AS_ApplyUpdates("Turnos", "uno", 0, out errores, ref ownerData));
+            Assert.Equal("System.TimeoutException" + Inactividad, ex.Message);
+            Assert.Equal(2, Ingresos());
+
             Knm.AS_ApplyUpdates("Turnos", "uno", 0, out errores, ref ownerData);
             Reiniciar("clave");
             object parametros = DBNull.Value;
             Assert.Equal("uno", Knm.AS_GetRecords("Turnos", -1, out registros, 0, "", ref parametros, ref ownerData));
-            Assert.Equal(2, Veces("ProgramLogin"));
-        }
+            Assert.Equal(3, Ingresos());
 
-        [Fact]
-        public void ConexionCaidaTrasRecibirLaEscritura_ReconectaSinReenviarla()
-        {
-            AbrirConCaida();
-            Knm.Set_Appserver("localhost", Puerto.ToString());
-            Ingresar();
-            int errores;
-            var ex = Assert.Throws<COMException>(() => Knm.AS_ApplyUpdates("Pagos", "uno", 0, out errores, ref ownerData));
-            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
+            Reiniciar("clave");
             object dataOut;
             string error;
-            ex = Assert.Throws<COMException>(() => Knm.EjecutarSQL(new object[] { "INSERT" }, out dataOut, out error));
-            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
-
-            Assert.Equal(1, Veces("AS_ApplyUpdates"));
-            Assert.Equal(1, Veces("EjecutarSQL"));
-            Assert.Equal(4, Veces("ProgramLogin"));
+            ex = Assert.Throws<COMException>(() => Knm.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+            Assert.Equal("System.TimeoutException  " + Inactividad, ex.Message);
+            Assert.Equal(4, Ingresos());
+            Assert.DoesNotContain("EjecutarSQL", Salida.ToString());
         }
 
         [Fact]

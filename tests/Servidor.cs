@@ -4,6 +4,9 @@ using AppServer;
 using AppServerGateway;
 using Xunit;
 
+// Mono reads the WCF configuration unsafely when hosts and bindings are first built on several threads.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AppServerGateway.Tests
 {
     /// <summary>
