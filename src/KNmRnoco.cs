@@ -15,10 +15,9 @@ namespace AppServerGateway
     {
         IAppServerService com;
         /// <summary>
-        /// User-facing text appended to timeout and connection errors. It is not the exception's
-        /// own message.
+        /// User-facing text appended to timeout and connection errors.
         /// </summary>
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Stored so InicializaServer can replay the login after a reconnect. g_data_out and
@@ -93,12 +92,12 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -193,7 +192,7 @@ namespace AppServerGateway
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -217,7 +216,7 @@ namespace AppServerGateway
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -242,7 +241,7 @@ namespace AppServerGateway
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -267,7 +266,7 @@ namespace AppServerGateway
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -293,7 +292,7 @@ namespace AppServerGateway
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -368,11 +367,11 @@ namespace AppServerGateway
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -391,11 +390,11 @@ namespace AppServerGateway
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -415,11 +414,11 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
 
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -443,11 +442,11 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
 
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -469,11 +468,11 @@ namespace AppServerGateway
             {
 
 
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -496,11 +495,11 @@ namespace AppServerGateway
             {
 
 
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -530,13 +529,13 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
 
             catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
