@@ -76,14 +76,14 @@ namespace AppServerGateway
         {
             try
             {
-                var resul = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                var result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 // A null result is returned as DBNull, which COM callers can read as an empty
                 // variant.
-                if (resul == null)
+                if (result == null)
                     return DBNull.Value;
                 else
-                    return resul;
+                    return result;
             }
             catch (FaultException ex)
             {
