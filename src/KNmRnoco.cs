@@ -117,8 +117,7 @@ namespace AppServerGateway
                 Params = "";
             object[] Params_ = null;
 
-            // DBNull is never an object[], so the second test never changes the result.
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
                 Params_ = (object[])Params;
             else
             {
@@ -322,13 +321,13 @@ namespace AppServerGateway
             catch (System.ServiceModel.CommunicationException ex)
             {
                 p_data_out = 0;
-                p_txtError = ex.Message.ToString();
+                p_txtError = ex.Message;
                 return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
-                p_txtError = ex.Message.ToString();
+                p_txtError = ex.Message;
                 return 1;
             }
             catch (Exception ex)
