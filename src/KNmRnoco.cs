@@ -26,8 +26,8 @@ namespace AppServerGateway
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public KNmRnoco()
         {
@@ -41,7 +41,7 @@ namespace AppServerGateway
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // A login result of 1 is treated as failure. Reconnect then stops with the service's
             // error text instead of retrying the original call.
@@ -53,13 +53,13 @@ namespace AppServerGateway
 
         #region IAppServer Members
         /// <summary>
-        /// Must be called before any other member, because com stays null until then. The arguments
-        /// are kept for later reconnects.
+        /// Must be called before any other member, because com stays null until then. valueA is the
+        /// server's host and valueB its TCP port; both are kept for later reconnects.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             // The previous channel, often faulted after a dropped connection, is aborted before it is replaced.
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();

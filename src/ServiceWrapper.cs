@@ -3,14 +3,13 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a WCF session channel of contract T to the server at net.tcp://{valueA}:{valueB}/,
-    /// where valueA is the host and valueB the TCP port.
+    /// Opens a WCF session channel of contract T to the server at net.tcp://{host}:{port}/.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + host + ":" + port + "/"));
             Channel = factory.CreateChannel();
         }
 
