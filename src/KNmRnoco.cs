@@ -60,7 +60,8 @@ namespace AppServerGateway
         {
             g_host = valueA;
             g_port = valueB;
-            // The previous channel, often faulted after a dropped connection, is aborted before it is replaced.
+            // The previous channel, often faulted after a dropped connection, is aborted before it is
+            // replaced.
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;

@@ -82,7 +82,7 @@ namespace AppServerGateway.Tests
         {
             Host.Abort();
             var ex = Assert.Throws<COMException>(() => Knm.BuscarFechaServidor());
-            Assert.Equal("System.TimeoutException  El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
+            Assert.Equal("System.TimeoutException  " + Inactividad, ex.Message);
         }
     }
 }
